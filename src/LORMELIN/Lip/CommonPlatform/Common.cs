@@ -408,13 +408,13 @@ namespace LORMELIN.Lip.CommonPlatform
         /// <param name="introName"></param>
         public void SetDialogIntroParam(string introName)
         {
-            if (m_ChineseBtn[0].GetComponent<EventListener>() != null && m_ChineseBtn[0].GetComponent<UIToggle>() != null && m_ChineseBtn[0].GetComponent<EventListener>().EventType == EventListener.EventListenerTypes.EventTrigger)
+            if (m_ChineseBtn[0].GetComponent<EventListener>() != null && m_ChineseBtn[0].GetComponent<UIToggle>() != null && m_ChineseBtn[0].GetComponent<EventListener>().EventType == MessageType.ShowDialog)
             {
                 m_ChineseBtn[0].GetComponent<EventListener>().paramName = introName;
                 m_IntroName = introName;
             }
 
-            if (m_EnglishBtn[0].GetComponent<EventListener>() != null && m_EnglishBtn[0].GetComponent<UIToggle>() != null && m_EnglishBtn[0].GetComponent<EventListener>().EventType == EventListener.EventListenerTypes.EventTrigger)
+            if (m_EnglishBtn[0].GetComponent<EventListener>() != null && m_EnglishBtn[0].GetComponent<UIToggle>() != null && m_EnglishBtn[0].GetComponent<EventListener>().EventType == MessageType.ShowDialog)
             {
                 m_EnglishBtn[0].GetComponent<EventListener>().paramName = introName;
                 m_IntroName = introName;

@@ -1,13 +1,5 @@
-using UPF;
-using LORMELIN.Extension.Base.Extentions;
-using LORMELIN.Extension.Data.Toolbox.Runtimes;
-using LORMELIN.Lip.Mod;
-using LORMELIN.Ms;
-using LORMELIN.Ms.Core;
-using LORMELIN.Ms.View;
 
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace LORMELIN.Lip.CommonPlatform
 {

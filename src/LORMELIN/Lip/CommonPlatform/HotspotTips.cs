@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UPF;
 
 namespace LORMELIN.Lip.CommonPlatform
 {

@@ -1,14 +1,5 @@
-using UnityEngine.SceneManagement;
-using LORMELIN.Extension.Base.Extentions;
-using LORMELIN.Extension.Data.Toolbox.Runtimes;
-using LORMELIN.Lip.Mod;
-using LORMELIN.Ms;
-using LORMELIN.Ms.Core;
-using LORMELIN.Ms.Positon;
-using LORMELIN.Ms.View;
 
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace LORMELIN.Lip.CommonPlatform
 {

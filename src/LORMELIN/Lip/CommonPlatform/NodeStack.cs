@@ -1,9 +1,4 @@
 using UnityEngine;
-using LORMELIN.Extension.Base.Extentions;
-using LORMELIN.Extension.Data.Toolbox.Runtimes;
-using LORMELIN.Lip.Mod;
-using LORMELIN.Ms;
-using LORMELIN.Ms.Core;
 
 namespace LORMELIN.Lip.CommonPlatform
 {
