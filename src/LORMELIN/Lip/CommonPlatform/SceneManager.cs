@@ -317,7 +317,28 @@ namespace LORMELIN.Lip.CommonPlatform
         }
         private void FadeAction(NodeActionClip actionClip)
         {
+            float delayTime = actionClip.m_DelayTime;
+            if (delayTime <= PRECISION)
+            {
+                delayTime = 0.2f;
+            }
+            if (!actionClip.m_Actor.activeSelf)
+            {
+                actionClip.m_Actor.SetActive(true);
+            }
 
+            // The target alpha is the x of m_Change.
+            Hashtable hash = new Hashtable();
+            hash.Add("alpha", actionClip.m_Change.x);
+            hash.Add("time", actionClip.m_Duration);
+            hash.Add("easetype", iTween.EaseType.linear);
+            hash.Add("delay", delayTime);
+            hash.Add("loopType", "none");
+            hash.Add("oncomplete", "AnimationClipEnd");
+            hash.Add("oncompleteparams", actionClip);
+            hash.Add("oncompletetarget", this.gameObject);
+
+            iTween.FadeTo(actionClip.m_Actor, hash);
         }
 		private void SwitchCamera(NodeActionClip actionClip)
 		{
@@ -805,6 +826,7 @@ namespace LORMELIN.Lip.CommonPlatform
 						MessageData messageData = new MessageData(this.gameObject, m_CurrentNodeStack.m_NodeAnimation);
 						MessageManager.Instance.ProcessMessage(MessageType.ChangeNodeSetting, messageData);
 						UIManager.Instance.SetButtonState(ButtonType.Introduction, true);
+						m_NodeStack.Push(m_CurrentNodeStack);
 						return;
 					}
 
