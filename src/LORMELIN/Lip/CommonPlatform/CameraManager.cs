@@ -214,16 +214,16 @@ namespace LORMELIN.Lip.CommonPlatform
                 tempCamera.GetComponent<Camera>().enabled = false;
                 currentCamera = targetCamera;
 
+                // Both temporaries are destroyed only here, when targetCamera and tempCamera are
+                // both set, and before the callback, which may start the next switch.
+                Destroy(tempCamera);
+                Destroy(tempTarget);
+
                 if (eventRecevier != null && eventFuncName != null)
                 {
                     // The receiver object itself is passed as the message argument.
                     eventRecevier.SendMessage(eventFuncName, eventRecevier, SendMessageOptions.DontRequireReceiver);
                 }
-
-                // Both temporaries are destroyed only here, when targetCamera and tempCamera are
-                // both set.
-                Destroy(tempCamera);
-                Destroy(tempTarget);
             }
         }
 
