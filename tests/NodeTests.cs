@@ -8,18 +8,6 @@ public class NodeTests : SceneTest
         return O(name).GetComponent<NodeAnimation>();
     }
 
-    static NodeActionClip Clip(GameObject actor, ActionType type, Vector3 change, float duration, CallbackEvent callback, float delay = 0)
-    {
-        NodeActionClip clip = new NodeActionClip();
-        clip.m_Actor = actor;
-        clip.m_ActionType = type;
-        clip.m_Change = change;
-        clip.m_Duration = duration;
-        clip.m_CallBackEvent = callback;
-        clip.m_DelayTime = delay;
-        return clip;
-    }
-
     static float Z(string name)
     {
         return O(name).transform.position.z;
@@ -65,11 +53,11 @@ public class NodeTests : SceneTest
             GameObject node = O("ComputingNode");
             Node("ComputingNode").m_ActionClip = new[]
             {
-                Clip(node, ActionType.Move, new Vector3(0, 1, 0), 1, CallbackEvent.HideRest),
-                Clip(O("Rack"), ActionType.Move, new Vector3(0, 1, 0), 1, CallbackEvent.None, -1),
-                Clip(O("Rack"), ActionType.Move, Vector3.zero, 0.5f, CallbackEvent.HideSelf),
-                Clip(node, ActionType.Move, new Vector3(0, -1, 0), 0.5f, CallbackEvent.ShowRest),
-                Clip(node, ActionType.Move, Vector3.zero, 0.1f, CallbackEvent.EndAnimation),
+                ShowcaseScene.Clip(node, ActionType.Move, new Vector3(0, 1, 0), 1, CallbackEvent.HideRest),
+                ShowcaseScene.Clip(O("Rack"), ActionType.Move, new Vector3(0, 1, 0), 1, CallbackEvent.None, -1),
+                ShowcaseScene.Clip(O("Rack"), ActionType.Move, Vector3.zero, 0.5f, CallbackEvent.HideSelf),
+                ShowcaseScene.Clip(node, ActionType.Move, new Vector3(0, -1, 0), 0.5f, CallbackEvent.ShowRest),
+                ShowcaseScene.Clip(node, ActionType.Move, Vector3.zero, 0.1f, CallbackEvent.EndAnimation),
             };
         });
         Click("ComputingNode");
@@ -144,6 +132,18 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
+    public void BackSkipsARevolutionThatWouldComeNext()
+    {
+        LoadShowcase(root => Node("PowerNode").m_ActionClip[0].m_CallBackEvent = CallbackEvent.Interrupt);
+        Click("PowerNode");
+        Wait(1.3f);
+        Assert.True(O("Back").activeSelf);
+        Click("Back");
+        Wait(1.2f);
+        Assert.Equal(30, CurrentCamera.GetComponent<FollowOrAroundCamera>().xRotation, 3);
+    }
+
+    [Fact]
     public void ParentStaysOpenAfterAnEndNodeEndsOnAWait()
     {
         LoadShowcase(root =>
@@ -151,8 +151,8 @@ public class NodeTests : SceneTest
             GameObject blade = O("Blade");
             Node("Blade").m_ActionClip = new[]
             {
-                Clip(blade, ActionType.Rotate, new Vector3(0, 90, 0), 0.5f, CallbackEvent.Interrupt),
-                Clip(blade, ActionType.WaitForSeconds, Vector3.zero, 0.5f, CallbackEvent.EndAnimation),
+                ShowcaseScene.Clip(blade, ActionType.Rotate, new Vector3(0, 90, 0), 0.5f, CallbackEvent.Interrupt),
+                ShowcaseScene.Clip(blade, ActionType.WaitForSeconds, Vector3.zero, 0.5f, CallbackEvent.EndAnimation),
             };
         });
         Click("ComputingNode");
