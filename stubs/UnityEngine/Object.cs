@@ -350,19 +350,9 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return m_GameObject.GetComponentInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return m_GameObject.GetComponentsInChildren<T>();
-        }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
         }
     }
 
