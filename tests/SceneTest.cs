@@ -6,8 +6,8 @@ using UnityEngine;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: each starts from an empty scene and builds only what it needs under an inactive root,
-/// sets the fields a scene would set, then switches the root on, as a scene loads.
+/// Base of the tests: each starts from an empty scene and builds only what it needs under an inactive root
+/// (or the start's scene), sets the fields a scene would set, then switches the root on, as a scene loads.
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
@@ -36,11 +36,6 @@ public abstract class SceneTest : IDisposable
     protected GameObject Make(string name, GameObject parent = null, params Type[] components)
     {
         return ShowcaseScene.Make(name, parent ?? Root, components);
-    }
-
-    protected static void Set(object target, string field, object value)
-    {
-        ShowcaseScene.Set(target, field, value);
     }
 
     /// <summary>

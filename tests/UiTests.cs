@@ -11,7 +11,6 @@ public class UiTests : SceneTest
         Click("Modules CN");
         Assert.True(O("ModuleList").activeSelf);
 
-
         // Home, a button, with nothing open only eases the camera back.
         FollowOrAroundCamera orbit = O("Base Camera").GetComponent<FollowOrAroundCamera>();
         orbit.xRotation = 50;
