@@ -30,11 +30,6 @@ namespace UnityEngine
         {
             return new Vector2(a.x - b.x, a.y - b.y);
         }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")";
-        }
     }
 
     public struct Vector3
@@ -273,11 +268,6 @@ namespace UnityEngine
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             return Vector3.FromNumerics(Num.Vector3.Transform(v.ToNumerics(), q.ToNumerics()));
-        }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F5") + ", " + y.ToString("F5") + ", " + z.ToString("F5") + ", " + w.ToString("F5") + ")";
         }
 
         Num.Quaternion ToNumerics()
