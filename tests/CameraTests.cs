@@ -129,7 +129,11 @@ public class CameraTests : SceneTest
         Assert.Equal("reset", receiver.Calls[2]);
 
         animation.SwitchCameraAnimation(new Vector3(40, 10, 4), new Vector3(1, 0, 0), 1, receiver.gameObject, "Done", "switched");
-        Wait(1.2f);
+        Wait(0.5f);
+        // Half way the target has moved half way, and the camera keeps orbiting it.
+        Assert.Equal(0.5f, m_Pivot.transform.position.x, 2);
+        Assert.InRange(Vector3.Distance(camera.transform.position, m_Pivot.transform.position), 2.8f, 3.2f);
+        Wait(0.7f);
         Assert.Equal(new Vector3(40, 10, 4), new Vector3(orbit.xRotation, orbit.yRotation, orbit.distance));
         Near(new Vector3(1, 0, 0), m_Pivot.transform.position);
         Assert.Equal("switched", receiver.Calls[3]);

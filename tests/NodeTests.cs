@@ -76,6 +76,21 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
+    public void MoveClipGoesAlongThePartsOwnAxes()
+    {
+        LoadShowcase(root => Node("Blade").m_ActionClip = new[]
+        {
+            ShowcaseScene.Clip(O("Blade"), ActionType.Rotate, new Vector3(0, 90, 0), 1, CallbackEvent.Continue),
+            ShowcaseScene.Clip(O("Blade"), ActionType.Move, new Vector3(0, 0, 0.5f), 1, CallbackEvent.Interrupt),
+        });
+        Click("ComputingNode");
+        Wait(2.5f);
+        Click("Blade");
+        Wait(2.6f);
+        Assert.True(Vector3.Distance(new Vector3(0.5f, 0, -1), O("Blade").transform.position) < 1e-3f);
+    }
+
+    [Fact]
     public void FadeClipFadesAndReachesTheNextClip()
     {
         LoadShowcase();

@@ -172,13 +172,14 @@ public class iTween : MonoBehaviour
     void Begin()
     {
         Vector3 position = transform.position;
-        mFrom = mArgs["from"] is Vector3 from ? from : position;
         if (mKind == Kind.MoveTo)
         {
-            mTo = mArgs["position"] is Vector3 p ? p : mArgs["to"] is Vector3 to ? to : new Vector3(Number("x", position.x), Number("y", position.y), Number("z", position.z));
+            mFrom = position;
+            mTo = new Vector3(Number("x", position.x), Number("y", position.y), Number("z", position.z));
         }
         else if (mKind == Kind.ValueTo)
         {
+            mFrom = (Vector3)mArgs["from"];
             mTo = (Vector3)mArgs["to"];
         }
         else if (mKind == Kind.FadeTo)
@@ -199,19 +200,14 @@ public class iTween : MonoBehaviour
         switch (mKind)
         {
             case Kind.MoveTo:
+                transform.position = Vector3.Lerp(mFrom, mTo, t);
+                break;
             case Kind.ValueTo:
-                Vector3 value = Vector3.Lerp(mFrom, mTo, t);
-                if (mKind == Kind.MoveTo)
-                {
-                    transform.position = value;
-                }
-                if (mArgs["onupdate"] is string update)
-                {
-                    gameObject.SendMessage(update, value, SendMessageOptions.DontRequireReceiver);
-                }
+                gameObject.SendMessage((string)mArgs["onupdate"], Vector3.Lerp(mFrom, mTo, t), SendMessageOptions.DontRequireReceiver);
                 break;
             case Kind.MoveAdd:
-                transform.position = transform.position + (Vector3)mArgs["amount"] * (t - mLastT);
+                // The amount is along the object's own axes.
+                transform.position = transform.position + transform.rotation * ((Vector3)mArgs["amount"] * (t - mLastT));
                 break;
             case Kind.RotateAdd:
                 Quaternion step = Quaternion.Euler((Vector3)mArgs["amount"] * (t - mLastT));

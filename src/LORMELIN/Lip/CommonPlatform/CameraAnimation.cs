@@ -407,7 +407,7 @@ namespace LORMELIN.Lip.CommonPlatform
             ht.Add("loopType", "none");
             ht.Add("oncomplete", funcName);
             ht.Add("oncompletetarget", recevier);
-            iTween.MoveTo(gameObject, ht);
+            iTween.ValueTo(gameObject, ht);
         }
 
         void ChangePostionUpdate(Vector3 nowPos)
