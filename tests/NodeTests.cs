@@ -223,6 +223,37 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
+    public void AutoPlayAfterAHandOpenedRevolutionPlaysOn()
+    {
+        LoadShowcase();
+        Click("PowerNode");
+        Wait(5);
+        Assert.True(O("Back").activeSelf);
+        Click("AutoPlay CN");
+        Assert.True(SceneManager.Instance.IsAnimation);
+        Wait(5);
+        Assert.True(Z("ComputingNode") < -0.1f);
+    }
+
+    [Fact]
+    public void ModuleOfTheOpenGroupIsNotOpenedByALaterHome()
+    {
+        LoadShowcase();
+        Click("ComputingNode");
+        Wait(2.5f);
+        Click("Modules CN");
+        Click("Module ComputingNode");
+        Click("Back");
+        Wait(2.5f);
+        Click("PowerNode");
+        Wait(5);
+        Click("Home");
+        Wait(5);
+        Assert.Equal(0, Z("ComputingNode"), 3);
+        Assert.Equal("Introduction", O("Intro CN").GetComponent<EventListener>().paramName);
+    }
+
+    [Fact]
     public void J7_ModuleButtonPlaysItsNodeOrWalksHomeFirst()
     {
         LoadShowcase();

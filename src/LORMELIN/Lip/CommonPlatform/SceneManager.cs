@@ -362,7 +362,8 @@ namespace LORMELIN.Lip.CommonPlatform
             CameraManager.Instance.mCurrentCamera.GetComponent<CameraAnimation>().Revolution(actionClip.m_Duration, this.gameObject, 
                                                    actionClip.m_CallBackEvent.ToString(), actionClip);
             // Set after starting the revolution so AutoPlayAnimation can pause or resume it
-            // through iTween. ContinueAnimationPart clears it when the next batch starts.
+            // through iTween. ContinueAnimationPart clears it when the next batch starts, and
+            // Interrupt and EndAnimation when the revolution's clip hands over.
             m_IsRevelution = true;
         }
         private void ResetCamera(NodeActionClip actionClip)
@@ -491,6 +492,7 @@ namespace LORMELIN.Lip.CommonPlatform
         /// </summary>
         private void Interrupt(NodeActionClip actionClip)
         {
+            m_IsRevelution = false;
             if (m_IsAutoPlay)
             {
                 if (m_CurrentNodeStack != null)
@@ -544,6 +546,7 @@ namespace LORMELIN.Lip.CommonPlatform
         /// </summary>
         private void EndAnimation(NodeActionClip actionClip)
         {
+            m_IsRevelution = false;
             // End-level nodes keep other nodes locked, so no click can start in the middle of a
             // back or home walk.
             if (m_CurrentNodeStack.m_NodeAnimation.m_NodeLevel != NodeLevel.EndLevel)
@@ -1105,8 +1108,6 @@ namespace LORMELIN.Lip.CommonPlatform
             }
             else
             {
-                m_NodeAnimationNext = nodeAnimation;
-                m_IsShowModule = true;
                 Debug.Log(m_CurrentNodeStack.m_NodeAnimation.gameObject + " " + m_CurrentNodeStack.m_AnimationPartIndex);
                 if (m_CurrentNodeStack != null)
                 {
@@ -1118,6 +1119,8 @@ namespace LORMELIN.Lip.CommonPlatform
                         return;
                     }
                 }
+                m_NodeAnimationNext = nodeAnimation;
+                m_IsShowModule = true;
                 Home();
             }
         }
