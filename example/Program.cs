@@ -59,9 +59,12 @@ public static class Program
                     }
                     break;
                 case "drag":
+                    // Both numbers are read first, so a line that cannot be read changes nothing.
+                    float x = Number(words[1]);
+                    float y = Number(words[2]);
                     Input.SetMouseButton(0, true);
-                    Input.SetAxis("Mouse X", Number(words[1]));
-                    Input.SetAxis("Mouse Y", Number(words[2]));
+                    Input.SetAxis("Mouse X", x);
+                    Input.SetAxis("Mouse Y", y);
                     EngineLoop.RunFrame(FrameTime);
                     Input.SetMouseButton(0, false);
                     break;

@@ -32,9 +32,11 @@ public class UiTests : SceneTest
         Click("Modules CN");
         Assert.False(IsOn("Modules CN"));
         Assert.False(O("ModuleList").activeSelf);
-        Click("Module PowerNode");
-        Wait(2);
-        Assert.Equal(1, O("PowerNode").GetComponent<Renderer>().materials[0].color.a);
+        FollowOrAroundCamera orbit = O("Base Camera").GetComponent<FollowOrAroundCamera>();
+        orbit.xRotation = 50;
+        Click("Reset");
+        Wait(1.2f);
+        Assert.Equal(50, orbit.xRotation);
     }
 
     [Fact]
@@ -126,13 +128,19 @@ public class UiTests : SceneTest
         Assert.Equal(2, O("RackSpot1").transform.localScale.x, 3);
 
         Transform tips = O("HotspotTips").transform;
+        O("RackSpot1").transform.position = new Vector3(0.4f, -0.3f, 0);
         UICamera.Hover(O("RackSpot1"), true);
         Wait(0.4f);
         Assert.Equal(Vector3.one, tips.localScale);
         Assert.True(tips.GetChild(0).gameObject.activeSelf);
         Assert.False(tips.GetChild(1).gameObject.activeSelf);
-        // The hotspot sits at the screen's centre; the panel's centre is raised by half its height.
-        Assert.Equal(137, tips.localPosition.y, 2);
+        // On the screen, the panel's centre stands half its height, 137 pixels, above the hotspot.
+        Camera camera = O("Base Camera").GetComponent<Camera>();
+        Camera uiCamera = O("UI Camera").GetComponent<Camera>();
+        Vector3 spot = camera.ViewportToScreenPoint(camera.WorldToViewportPoint(O("RackSpot1").transform.position));
+        Vector3 panel = uiCamera.ViewportToScreenPoint(uiCamera.WorldToViewportPoint(tips.position));
+        Assert.Equal(spot.x, panel.x, 1);
+        Assert.Equal(spot.y + 137, panel.y, 1);
 
         UICamera.Hover(O("RackSpot1"), false);
         Wait(0.2f);
