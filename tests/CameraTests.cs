@@ -252,6 +252,27 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
+    public void BackBeforeAnySwitchKeepsACameraAndASwitchDuringASwitchLeavesNoCopy()
+    {
+        CameraManager manager = MakeManager(90);
+        GameObject other = MakeCamera("Other Camera", m_Manager, m_Pivot.transform);
+        Load();
+        GameObject baseCamera = manager.GetCameraFromName("Base Camera");
+        manager.SwitchToLastCameraImmediately();
+        Assert.True(baseCamera.activeSelf);
+
+        manager.SwitchCamera("View Camera", 1, null, null);
+        Wait(0.5f);
+        manager.SwitchCamera("Other Camera", 1, null, null);
+        Wait(1.5f);
+        Assert.Equal(other, manager.mCurrentCamera);
+        Assert.Equal(3, m_Manager.transform.childCount);
+        Assert.Null(GameObject.Find("Pivot(Clone)"));
+        manager.SwitchToLastCameraImmediately();
+        Assert.Equal(baseCamera, manager.mCurrentCamera);
+    }
+
+    [Fact]
     public void J18_TestScriptMovesToTwoAndBackForever()
     {
         GameObject cube = Make("Cube", null, typeof(Test));

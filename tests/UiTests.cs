@@ -157,6 +157,27 @@ public class UiTests : SceneTest
     }
 
     [Fact]
+    public void HotspotWithoutItsCameraManagerOrItsTipLogsNoError()
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            LoadShowcase(root => O("RackSpot2").GetComponent<Hotspot>().cameraManagerName = "Nowhere");
+            Click("Hotspots CN");
+            O("RackSpot1").name = "NoTip";
+            UICamera.Hover(O("RackSpot1"), true);
+            Wait(0.4f);
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.DoesNotContain("Error", log.ToString());
+    }
+
+    [Fact]
     public void J13_ResetEasesTheCameraBackToItsDefaultView()
     {
         LoadShowcase();
@@ -199,11 +220,13 @@ public class UiTests : SceneTest
     [Fact]
     public void LanguageFilesOnEachPlatformAndNoSwitchBeforeTheFirstRead()
     {
-        string streamed = Path.Combine(Folder, "streamed");
+        // On Android the streaming assets are entries of the package.
+        string streamed = Path.Combine(Folder, "package", "assets");
         Directory.CreateDirectory(streamed);
         File.WriteAllText(Path.Combine(streamed, "LanguageConfig.xml"), "<Language><Chinese>0</Chinese></Language>");
         File.Delete(Path.Combine(Folder, "LanguageConfig.xml"));
-        Application.streamingAssetsPath = streamed;
+        System.IO.Compression.ZipFile.CreateFromDirectory(Path.Combine(Folder, "package"), Path.Combine(Folder, "showcase.apk"));
+        Application.streamingAssetsPath = "jar:file://" + Path.Combine(Folder, "showcase.apk") + "!/assets";
 
         Application.platform = RuntimePlatform.Android;
         ShowcaseScene.Build().SetActive(true);

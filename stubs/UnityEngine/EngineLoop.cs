@@ -28,7 +28,7 @@ namespace UnityEngine
         static Event s_Event;
 
         /// <summary>
-        /// Host: the event that OnGUI sees in the next frame, in place of a repaint.
+        /// Host: the event that OnGUI sees in the next frame, before its repaint.
         /// </summary>
         public static void QueueEvent(Event e)
         {
@@ -36,8 +36,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start where due, Update, due Invokes, LateUpdate, OnGUI, then pending destroys; only for
-        /// enabled behaviours on active objects.
+        /// One frame: Start where due, Update, due Invokes, LateUpdate, OnGUI for the host's event and then for
+        /// a repaint, then pending destroys; only for enabled behaviours on active objects.
         /// </summary>
         public static void RunFrame(float deltaTime)
         {
@@ -61,8 +61,13 @@ namespace UnityEngine
                 }
             }
             Each("LateUpdate");
-            Event.current = s_Event ?? new Event();
-            s_Event = null;
+            if (s_Event != null)
+            {
+                Event.current = s_Event;
+                s_Event = null;
+                Each("OnGUI");
+            }
+            Event.current = new Event();
             Each("OnGUI");
             Event.current = null;
             foreach (Object obj in s_PendingDestroy.ToArray())

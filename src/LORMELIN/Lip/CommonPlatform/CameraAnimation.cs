@@ -56,11 +56,15 @@ namespace LORMELIN.Lip.CommonPlatform
         }
 
         RotateAnimationParameter rap;
+        /// <summary>
+        /// A new animation ends a revolution's flag; Revolution sets it again after this.
+        /// </summary>
         public RotateAnimationParameter mAnimationParam
         {
             set
             {
                 rap = value;
+                isRevolution = false;
             }
         }
 

@@ -120,6 +120,8 @@ namespace LORMELIN.Lip.CommonPlatform
             }
 
             targetCamera = target;
+            // A switch still under way has its copy current; the new copy starts from it.
+            bool switching = currentCamera == tempCamera;
             // Animates a copy so the outgoing camera keeps its own state. The copy is parented
             // here, though Start's list does not include it.
             tempCamera = Instantiate(currentCamera, currentCamera.transform.position, currentCamera.transform.rotation) as GameObject;
@@ -173,9 +175,15 @@ namespace LORMELIN.Lip.CommonPlatform
 
             tempCamera.SetActive(true);
             currentCamera.SetActive(false);
-            // These two camera names are never saved as the last camera, so a switch back skips
-            // them.
-            if (currentCamera.name != "Base Camera" && currentCamera.name != "Fix Camera")
+            // The copy of a switch still under way goes with its target and is never the last
+            // camera. These two camera names are never saved as the last camera either, so a
+            // switch back skips them.
+            if (switching)
+            {
+                Destroy(currentCamera);
+                Destroy(affTarget);
+            }
+            else if (currentCamera.name != "Base Camera" && currentCamera.name != "Fix Camera")
             {
                 lastCamera = currentCamera;
             }
@@ -266,8 +274,8 @@ namespace LORMELIN.Lip.CommonPlatform
 
         public void SwitchToLastCameraImmediately()
         {
-            lastCamera.SetActive(true);
             currentCamera.SetActive(false);
+            lastCamera.SetActive(true);
             // The local shadows the field and holds the camera being switched to while lastCamera
             // is updated.
             GameObject tempCamera = lastCamera;

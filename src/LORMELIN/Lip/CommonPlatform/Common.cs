@@ -4,6 +4,7 @@ using System.Collections;
 using System.IO;
 using System.Xml;
 using UnityEngine;
+using UnityEngine.Networking;
 
 
 #region Common
@@ -202,7 +203,13 @@ namespace LORMELIN.Lip.CommonPlatform
                 if (!File.Exists(m_xmlLanguagePath))
                 {
                     string filePath = Application.streamingAssetsPath + "/LanguageConfig.xml";
-                    File.Copy(filePath, m_xmlLanguagePath);
+                    // The packaged file sits inside the APK, which only UnityWebRequest reads.
+                    UnityWebRequest request = UnityWebRequest.Get(filePath);
+                    request.SendWebRequest();
+                    while (!request.isDone)
+                    {
+                    }
+                    File.WriteAllBytes(m_xmlLanguagePath, request.downloadHandler.data);
                 }
             }
 
@@ -281,11 +288,12 @@ namespace LORMELIN.Lip.CommonPlatform
                 }
 
                 // m_DoubleClick is set in OnGUI, which can run several times per frame; it is read
-                // here in Update.
+                // and cleared here in Update.
                 if (m_DoubleClick && !m_isOnUIOrHot)
                 {
                     InitDialogButton();
                 }
+                m_DoubleClick = false;
             }
         }
 
@@ -293,16 +301,11 @@ namespace LORMELIN.Lip.CommonPlatform
         {
             //检査鼠标双击
             Event e = Event.current;
-            // Any GUI event that is not a double mouse-down clears the flag, so it only survives
-            // until the next event.
+            // Only a double mouse-down sets the flag; the layout and repaint events that follow in
+            // the same frame leave it for the next Update.
             if (e.isMouse && e.type == EventType.MouseDown && e.clickCount == 2)
             {
                 m_DoubleClick = true;
-            }
-            else
-            {
-                m_DoubleClick = false;
-
             }
 
         }

@@ -34,8 +34,8 @@ namespace LORMELIN.Lip.CommonPlatform
         private Vector3 initialScale;
         void Start()
         {
-            // If the camera manager is not found, mCameraManager stays null and OnHover and
-            // OnClick show no tip.
+            // If the camera manager is not found, mCameraManager stays null, LateUpdate leaves
+            // the hotspot as it is, and OnHover and OnClick show no tip.
             if (cameraManagerName != null && GameObject.Find(cameraManagerName) != null)
             {
                 mCameraManager = GameObject.Find(cameraManagerName).GetComponent<CameraManager>();
@@ -47,6 +47,10 @@ namespace LORMELIN.Lip.CommonPlatform
 
         void LateUpdate()
         {
+            if (mCameraManager == null)
+            {
+                return;
+            }
             float distance = (transform.position - mCameraManager.mCurrentCamera.transform.position).magnitude;
             // Looking at a point at the hotspot's own start height turns it only about the
             // vertical axis.

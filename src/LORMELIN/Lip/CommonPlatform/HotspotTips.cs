@@ -84,8 +84,13 @@ namespace LORMELIN.Lip.CommonPlatform
             }
             else
             {
-                // If no child has this name, currentTip keeps whatever it held before.
+                // If no child has this name, currentTip keeps whatever it held before; with none
+                // shown yet, nothing is shown.
                 GetCurrentTipByName(name);
+                if (currentTip == null)
+                {
+                    return;
+                }
                 currentTip.SetActive(true);
                 // Zero means no position was given. A point exactly at the screen origin also
                 // falls back to the mouse.
