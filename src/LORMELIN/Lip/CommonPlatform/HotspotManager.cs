@@ -2,125 +2,93 @@ using UnityEngine;
 
 namespace LORMELIN.Lip.CommonPlatform
 {
-    /// <summary>
-    /// An empty tipName asks HotspotTips to hide the panel. A zero tipPos makes it use the mouse
-    /// position.
-    /// </summary>
-    public class HotspotTipsParam
+    public class HotspotManager : MonoBehaviour
     {
-        public string tipName;
-        public Vector3 tipPos;
+        private Hotspot[] hotspots;
+        private HotspotType m_HotspotType;
+        private GameObject parentGameObject;
+        public GameObject rackBody;
 
-        public HotspotTipsParam(string s_name)
+        public HotspotType mHotspotType
         {
-            tipName = s_name;
-            tipPos = Vector3.zero;
+            get
+            {
+                return m_HotspotType;
+            }
+            set
+            {
+                m_HotspotType = value;
+            }
         }
 
-        public HotspotTipsParam(string s_name, Vector3 v_pos)
+        public GameObject mParentGameObject
         {
-            tipName = s_name;
-            tipPos = v_pos;
+            get
+            {
+                return parentGameObject;
+            }
+            set
+            {
+                parentGameObject = value;
+            }
         }
-    }
 
-    public class Hotspot : MonoBehaviour
-    {
-        public string cameraManagerName;
-        public HotspotType hotspotType;
+        void Awake()
+        {
+        }
 
-        private CameraManager mCameraManager;
-        private Vector3 initPosition;
-        private Vector3 initialScale;
         void Start()
         {
-            // If the camera manager is not found, mCameraManager stays null, LateUpdate leaves
-            // the hotspot as it is, and OnHover and OnClick show no tip.
-            if (cameraManagerName != null && GameObject.Find(cameraManagerName) != null)
+            // This is collected once. GetComponentsInChildren skips inactive objects by default,
+            // so hotspots inactive at Start are never managed.
+            hotspots = gameObject.GetComponentsInChildren<Hotspot>();
+            if (rackBody != null)
             {
-                mCameraManager = GameObject.Find(cameraManagerName).GetComponent<CameraManager>();
+                parentGameObject = rackBody;
             }
-            // Scale and height are captured once and used as the base every frame.
-            initialScale = transform.localScale;
-            initPosition = transform.position;
+
         }
 
-        void LateUpdate()
+        void Update()
         {
-            if (mCameraManager == null)
-            {
-                return;
-            }
-            float distance = (transform.position - mCameraManager.mCurrentCamera.transform.position).magnitude;
-            // Looking at a point at the hotspot's own start height turns it only about the
-            // vertical axis.
-            transform.LookAt(new Vector3(mCameraManager.mCurrentCamera.transform.position.x, initPosition.y, mCameraManager.mCurrentCamera.transform.position.z));
-            // At distance 2 the size is unchanged. At 4.5, scale is 1 and the size doubles. At 0
-            // it shrinks to 0.2 of the original. Z scale is always forced to 1.
-            float scale = (distance - 2) / 2.5f;
-            float newScaleX = initialScale.x * (1 + scale);
-            float newScaleY = initialScale.y * (1 + scale);
-            if (!isZero(newScaleX) && !isZero(newScaleY))
-            {
-                transform.localScale = new Vector3(newScaleX, newScaleY, 1);
-            }
+
         }
 
-        private bool isZero(float num)
+        public void ShowHotspot(bool isShow)
         {
-            //判断精度
-            if (num >= -float.Epsilon && num <= float.Epsilon) 
+            if (hotspots != null)
             {
-                return true;
-            }
-            return false;
-        }
-
-        void OnHover(bool isOver)
-        {
-            // The flag is set on enter and cleared on exit for every hotspot.
-            UIManager.m_isOnUIOrHot = isOver;
-            if (isOver)
-            {
-                if (mCameraManager != null)
+                for (int i = 0; i < hotspots.Length; i++)
                 {
-                    Vector3 vector3 = mCameraManager.mCurrentCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position);
-                    // Depth is dropped so the screen point has z 0.
-                    vector3 = new Vector3(vector3.x, vector3.y, 0);
-                    vector3 = mCameraManager.mCurrentCamera.GetComponent<Camera>().ViewportToScreenPoint(vector3);
-                    HotspotTipsParam tipsParam = new HotspotTipsParam(this.gameObject.name, vector3);
-                    MessageData messageData = new MessageData(this.gameObject, tipsParam);
-                    MessageManager.Instance.ProcessMessage(MessageType.ShowHotTips, messageData);
-                }
-                else
-                {
-                    return;
+                    // A hotspot stays only if its type matches and it is a direct child of
+                    // parentGameObject. Deeper descendants are hidden, and parentGameObject must
+                    // be set.
+                    if (hotspots[i].hotspotType == m_HotspotType && hotspots[i].transform.parent == parentGameObject.transform)
+                    {
+                        Debug.Log(hotspots[i].gameObject.name);
+                        if (!hotspots[i].gameObject.activeSelf)
+                        {
+                            hotspots[i].gameObject.SetActive(true);
+                        }
+                    }
+                    else
+                    {
+                        hotspots[i].gameObject.SetActive(false);
+                    }
                 }
             }
-            else
-            {
-                // An empty name makes HotspotTips shrink the panel away.
-                HotspotTipsParam tipsParam = new HotspotTipsParam(string.Empty);
-                MessageData messageData = new MessageData(this.gameObject, tipsParam);
-                MessageManager.Instance.ProcessMessage(MessageType.ShowHotTips, messageData);
-            }
         }
 
-        void OnClick()
+        public void HideAllHotspot()
         {
-            if (mCameraManager != null)
+            Debug.Log("HideAllHotspot");
+            if (hotspots != null)
             {
-                UIManager.m_isOnUIOrHot = true;
-                Vector3 vector3 = mCameraManager.mCurrentCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position);
-                vector3 = new Vector3(vector3.x, vector3.y, 0);
-                vector3 = mCameraManager.mCurrentCamera.GetComponent<Camera>().ViewportToScreenPoint(vector3);
-                HotspotTipsParam tipsParam = new HotspotTipsParam(this.gameObject.name, vector3);
-                MessageData messageData = new MessageData(this.gameObject, tipsParam);
-                MessageManager.Instance.ProcessMessage(MessageType.ShowHotTips, messageData);
-            }
-            else
-            {
-                return;
+                for (int i = 0; i < hotspots.Length; i++)
+                {
+                    hotspots[i].gameObject.SetActive(false);
+
+                }
             }
         }
     }
