@@ -128,12 +128,12 @@ namespace LORMELIN.Lip.CommonPlatform
             tempCamera.transform.parent = this.gameObject.transform;
 
             //复制当前相机的目标作为临时目标，过渡时移动临时目标而不影响原目标
-            GameObject affTarget = currentCamera.GetComponent<FollowOrAroundCamera>().mTarget.gameObject;
+            GameObject currentTarget = currentCamera.GetComponent<FollowOrAroundCamera>().mTarget.gameObject;
             // Copying the target lets the transition move it without disturbing the real target.
-            tempTarget = Instantiate(affTarget, affTarget.transform.position, affTarget.transform.rotation) as GameObject;
-            if (affTarget.transform.parent != null)
+            tempTarget = Instantiate(currentTarget, currentTarget.transform.position, currentTarget.transform.rotation) as GameObject;
+            if (currentTarget.transform.parent != null)
             {
-                tempTarget.transform.parent = affTarget.transform.parent;
+                tempTarget.transform.parent = currentTarget.transform.parent;
             }
 
 
@@ -181,7 +181,7 @@ namespace LORMELIN.Lip.CommonPlatform
             if (switching)
             {
                 Destroy(currentCamera);
-                Destroy(affTarget);
+                Destroy(currentTarget);
             }
             else if (currentCamera.name != "Base Camera" && currentCamera.name != "Fix Camera")
             {

@@ -42,7 +42,7 @@ namespace LORMELIN.Lip.CommonPlatform
             // that is inactive at Start can never be shown.
             for (int i = 0; i < transform.childCount; i++)
             {
-                GameObject go = (GameObject)this.gameObject.transform.GetChild(i).gameObject;
+                GameObject go = this.gameObject.transform.GetChild(i).gameObject;
                 if (go.activeSelf)
                 {
                     tipsList.Add(go);
@@ -124,7 +124,7 @@ namespace LORMELIN.Lip.CommonPlatform
                     mPos.y -= Screen.height * 0.5f;
                 }
                 transform.localPosition = mPos;
-                TweenScale tweenScale = TweenScale.Begin(this.gameObject, 0.3f, Vector3.one);
+                TweenScale.Begin(this.gameObject, 0.3f, Vector3.one);
             }
 
         }
