@@ -16,7 +16,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J1_DragTurnsWheelZoomsAndLockStopsInput()
+    public void DragTurnsWheelZoomsAndLockStopsInput()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         FollowOrAroundCamera orbit = camera.GetComponent<FollowOrAroundCamera>();
@@ -44,7 +44,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J1_DampingEasesTheCameraToItsView()
+    public void DampingEasesTheCameraToItsView()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         FollowOrAroundCamera orbit = camera.GetComponent<FollowOrAroundCamera>();
@@ -58,7 +58,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J1_TouchTurnsWithOneFingerAndPinchesWithTwo()
+    public void TouchTurnsWithOneFingerAndPinchesWithTwo()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         FollowOrAroundCamera orbit = camera.GetComponent<FollowOrAroundCamera>();
@@ -91,7 +91,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J2_BackgroundKeepsTheCameraAspect()
+    public void BackgroundKeepsTheCameraAspect()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         Transform background = camera.transform.GetChild(0);
@@ -105,7 +105,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J3_AnimationsReachTheirViewAndCallBack()
+    public void AnimationsReachTheirViewAndCallBack()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         Receiver receiver = Make("Receiver", null, typeof(Receiver)).GetComponent<Receiver>();
@@ -144,7 +144,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J3_RevolutionTurnsAFullCircleFromTheDefault()
+    public void RevolutionTurnsAFullCircleFromTheDefault()
     {
         GameObject camera = MakeCamera("Camera", null, m_Pivot.transform);
         Receiver receiver = Make("Receiver", null, typeof(Receiver)).GetComponent<Receiver>();
@@ -195,7 +195,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J4_SwitchAnimatesACopyThenHandsOverToTheTarget()
+    public void SwitchAnimatesACopyThenHandsOverToTheTarget()
     {
         CameraManager manager = MakeManager(90);
         Receiver receiver = Make("Receiver", null, typeof(Receiver)).GetComponent<Receiver>();
@@ -273,7 +273,7 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
-    public void J18_TestScriptMovesToTwoAndBackForever()
+    public void TestScriptMovesToTwoAndBackForever()
     {
         GameObject cube = Make("Cube", null, typeof(Test));
         Load();

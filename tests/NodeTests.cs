@@ -19,7 +19,7 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
-    public void J10_ClickPlaysTheClipsLocksTheRestAndInterruptStopsForTheUser()
+    public void ClickPlaysTheClipsLocksTheRestAndInterruptStopsForTheUser()
     {
         LoadShowcase();
         Click("ComputingNode");
@@ -102,7 +102,7 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
-    public void J11_BackPlaysTheRestToTheParentAndHomeWalksToTheTop()
+    public void BackPlaysTheRestToTheParentAndHomeWalksToTheTop()
     {
         LoadShowcase();
         Click("ComputingNode");
@@ -185,7 +185,7 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
-    public void J12_AutoPlayRunsTheTourInOrderAndLoops()
+    public void AutoPlayRunsTheTourInOrderAndLoops()
     {
         LoadShowcase();
         Click("AutoPlay CN");
@@ -254,7 +254,7 @@ public class NodeTests : SceneTest
     }
 
     [Fact]
-    public void J7_ModuleButtonPlaysItsNodeOrWalksHomeFirst()
+    public void ModuleButtonPlaysItsNodeOrWalksHomeFirst()
     {
         LoadShowcase();
         Click("Modules CN");

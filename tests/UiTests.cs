@@ -5,7 +5,7 @@ using UnityEngine;
 public class UiTests : SceneTest
 {
     [Fact]
-    public void J5_TogglesAndButtonsRouteTheirMessagesAndHoverMarksTheUI()
+    public void TogglesAndButtonsRouteTheirMessagesAndHoverMarksTheUI()
     {
         LoadShowcase();
         Click("Modules CN");
@@ -40,7 +40,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J6_IntroToggleShowsItsDialogAndADoubleClickFlipsIt()
+    public void IntroToggleShowsItsDialogAndADoubleClickFlipsIt()
     {
         LoadShowcase();
         Click("Intro CN");
@@ -60,7 +60,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J6_DoubleTapOnTheModelFlipsTheIntroOnTouchPlatforms()
+    public void DoubleTapOnTheModelFlipsTheIntroOnTouchPlatforms()
     {
         LoadShowcase();
         Application.platform = RuntimePlatform.Android;
@@ -80,7 +80,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J8_TransparentSwapsMaterialsAndTheBackgroundAndBack()
+    public void TransparentSwapsMaterialsAndTheBackgroundAndBack()
     {
         LoadShowcase();
         Click("Transparent CN");
@@ -112,7 +112,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J9_HotspotsShowUnderTheParentFaceTheCameraAndShowTheirTips()
+    public void HotspotsShowUnderTheParentFaceTheCameraAndShowTheirTips()
     {
         LoadShowcase();
         Click("Hotspots CN");
@@ -178,7 +178,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J13_ResetEasesTheCameraBackToItsDefaultView()
+    public void ResetEasesTheCameraBackToItsDefaultView()
     {
         LoadShowcase();
         FollowOrAroundCamera orbit = O("Base Camera").GetComponent<FollowOrAroundCamera>();
@@ -200,7 +200,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J14_StoredLanguageIsShownCarriedOverAndWrittenBack()
+    public void StoredLanguageIsShownCarriedOverAndWrittenBack()
     {
         string config = Path.Combine(Folder, "LanguageConfig.xml");
         File.WriteAllText(config, File.ReadAllText(config).Replace("<Chinese>1</Chinese>", "<Chinese>0</Chinese>"));
@@ -249,7 +249,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J15_EscapeQuitsOnTheDesktop()
+    public void EscapeQuitsOnTheDesktop()
     {
         LoadShowcase();
         Input.PressKey(KeyCode.Escape);
@@ -258,7 +258,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J16_ButtonStateAndBackMessagesSetTheirViews()
+    public void ButtonStateAndBackMessagesSetTheirViews()
     {
         LoadShowcase();
         GameObject sender = O("SceneManager");
@@ -273,7 +273,7 @@ public class UiTests : SceneTest
     }
 
     [Fact]
-    public void J17_HotspotManagerShowsItsTypeDirectlyUnderItsParent()
+    public void HotspotManagerShowsItsTypeDirectlyUnderItsParent()
     {
         GameObject manager = Make("CameraManager", null, typeof(CameraManager));
         manager.GetComponent<CameraManager>().initCamera = MakeCamera("Base Camera", manager, Make("Pivot").transform);
