@@ -117,7 +117,7 @@ namespace LORMELIN.Lip.CommonPlatform
             {
                 return;
             }
-            Debug.Log("SceneManager ShowNodeAnimation: " + ((UnityEngine.Object)messageData.sender).name);
+            Debug.Log("SceneManager ShowNodeAnimation: " + messageData.sender.name);
 
             NodeAnimation currentNode = (NodeAnimation)messageData.data;
             if(m_IsTransparent)
@@ -1045,7 +1045,7 @@ namespace LORMELIN.Lip.CommonPlatform
             {
                 return;
             }
-            Debug.Log("SceneManager ShowHotspot: " + ((UnityEngine.Object)messageData.sender).name);
+            Debug.Log("SceneManager ShowHotspot: " + messageData.sender.name);
 
             EventListener obj = (EventListener)messageData.data;
             ShowHotspotGameObject(obj.IsCheckedValue);
